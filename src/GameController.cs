@@ -959,11 +959,10 @@ public class GameController : MonoBehaviour
         {
             new_pos = theGame.getTileAt(x, y).GetOtherEnd((player_id + 1) % 2 + 2);// lowest neutral string
         }
-        // With no exit from the source tile, the source column (player_id+1) is marked playable
-        // instead.
+        // With no exit from the source tile, the source cell itself is marked playable instead.
         if (new_pos < 1)
         {
-            theGame.setPlayable(true, player_id + 1, 0);
+            theGame.setPlayable(true, x, y);
             return null;
         }
         int[] previous = new int[] { x, y, new_pos };

@@ -38,7 +38,7 @@ public class RainbowSelectCanvas : MonoBehaviour
         GetComponent<RectTransform>().GetWorldCorners(v);
 
         // Check that LBM was clicked inside of color palete
-        if (v[0].x < mousex && v[2].x > mousex && v[1].y < mousey && v[0].y > mousey)
+        if (v[0].x < mousex && v[2].x > mousex && v[0].y < mousey && v[1].y > mousey)
         {
             // below we compute the percent of the GUI image's height the cursor is at,
             // <height of image in px> * ((ymax - ymin) - (mouseY - ymin)) / (ymax - ymin)
