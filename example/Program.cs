@@ -280,13 +280,16 @@ public class Program
         {
             game.clicked_anywhere();
         }
-        else if (name == "round" || name == "again")
+        else if (name == "round")
         {
-            if (name == "round" && round_button.activeInHierarchy)
+            if (round_button.activeInHierarchy)
             {
                 game.Start_a_game();
             }
-            if (name == "again" && final_win.activeInHierarchy)
+        }
+        else if (name == "again")
+        {
+            if (final_win.activeInHierarchy)
             {
                 game.reset_round_count();
                 game.Start_a_game();
