@@ -231,14 +231,13 @@ public class Program
     }
 
     // The tile shown in hand slot 1..3, or null
-    public TileController hand_tile(string slot)
+    public TileController hand_tile(int slot)
     {
-        int i;
-        if (!int.TryParse(slot, out i) || i < 1 || i > 3 || game.theHandArea[i - 1].transform.childCount == 0)
+        if (slot < 1 || slot > 3 || game.theHandArea[slot - 1].transform.childCount == 0)
         {
             return null;
         }
-        return game.theHandArea[i - 1].transform.GetChild(0).GetComponent<TileController>();
+        return game.theHandArea[slot - 1].transform.GetChild(0).GetComponent<TileController>();
     }
 
     private static int turns(Transform graphic)
@@ -251,7 +250,8 @@ public class Program
     {
         string name = words.Length > 0 ? words[0] : "";
         bool hand_shown = next_button.activeInHierarchy;
-        TileController tile = words.Length > 1 && hand_shown ? hand_tile(words[1]) : null;
+        int slot;
+        TileController tile = words.Length > 1 && hand_shown && int.TryParse(words[1], out slot) ? hand_tile(slot) : null;
         if ((name == "drag" && words.Length == 4) || (name == "rotate" && words.Length == 2))
         {
             if (tile == null)
@@ -332,7 +332,7 @@ public class Program
             string hand = "";
             for (int i = 0; i < 3; i++)
             {
-                TileController tile = hand_tile((i + 1).ToString());
+                TileController tile = hand_tile(i + 1);
                 if (tile != null)
                 {
                     bool placed = tile.transform.position != tile.transform.parent.position;

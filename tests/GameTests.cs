@@ -66,7 +66,7 @@ public class GameTests
         Assert.Equal(0, p.current_seat());
         for (int i = 0; i < 3; i++)
         {
-            Assert.Equal(p.game.players.playerHand[0][i].getHex(), p.hand_tile((i + 1).ToString()).Hex);
+            Assert.Equal(p.game.players.playerHand[0][i].getHex(), p.hand_tile(i + 1).Hex);
         }
     }
 
@@ -99,8 +99,8 @@ public class GameTests
     public void a_person_lays_a_dragged_and_rotated_tile_and_a_tile_dropped_off_the_board_goes_back()
     {
         Program p = start("HUMAN");
-        int laid = p.hand_tile("1").Hex;
-        TileController dropped = p.hand_tile("2");
+        int laid = p.hand_tile(1).Hex;
+        TileController dropped = p.hand_tile(2);
         run(p, "drag 1 1 0", "rotate 1", "drag 2 9 9");
         Assert.Equal(dropped.transform.parent.position, dropped.transform.position);
         run(p, "next");
