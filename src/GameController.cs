@@ -50,12 +50,9 @@ public class GameController : MonoBehaviour
 
     void Start()
     {
-        // componentTransforms is static and filled only once, so a reloaded scene must not
-        // register the keys again. Start_a_game guards on the same count.
-        if (componentTransforms.Count == 0)
-        {
-            Start_a_game();
-        }
+        // componentTransforms is static and filled only once. Start_a_game registers the keys
+        // only while it is empty, so a reloaded scene still starts a game.
+        Start_a_game();
     }
     // Update is called once per frame
     void Update()

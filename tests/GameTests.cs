@@ -13,13 +13,10 @@ public class GameTests
     private const PlayerController.playerTypes HUMAN = PlayerController.playerTypes.HUMAN;
     private const PlayerController.playerTypes ROBOT = PlayerController.playerTypes.ROBOT;
 
-    // Start starts a game only the first time in a process, so a game is started as the round button does
+    // The scene as the example builds it, whose Start starts the game
     private static Program start(params string[] seats)
     {
-        Program p = Program.build(seats);
-        p.game.Start_a_game();
-        UnityEngine.Object.EndFrame();
-        return p;
+        return Program.build(seats);
     }
 
     private static void run(Program p, params string[] commands)
@@ -56,6 +53,8 @@ public class GameTests
     [Fact]
     public void starting_a_game_seats_four_robots_lays_the_fixed_tiles_and_deals_the_first_hand()
     {
+        // A scene loaded again, with the static component tables already filled, starts its own game
+        start();
         Program p = start();
         Assert.Equal(new[] { ROBOT, ROBOT, ROBOT, ROBOT, NONE, NONE, NONE, NONE }, p.game.players.playerList);
         for (int y = 0; y < 7; y++)
