@@ -784,7 +784,7 @@ public class GameController : MonoBehaviour
                 Destroy(handObj.GetComponent<TileController>());
                 // The tile is committed only if the board accepts it at that cell; otherwise its
                 // graphic is hidden.
-                if (theGame.TileLeader(t, tileCont.X_Coord, tileCont.Y_Coord))
+                if (theGame.isLegalMove(t, tileCont.X_Coord, tileCont.Y_Coord))
                 {
                     theGame.setTile(t, tileCont.X_Coord, tileCont.Y_Coord);
                 }

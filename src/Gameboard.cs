@@ -95,7 +95,7 @@ public class Gameboard
     }
 
     // The board takes a tile at an inner cell that is on the current seat's path or at its open end
-    public bool TileLeader(Tile t, int x, int y)
+    public bool isLegalMove(Tile t, int x, int y)
     {
         return (x >= 1) && (x <= 4) && isPlayable(x, y);
     }

@@ -211,9 +211,9 @@ public class GameTests
         g.setTile(new Tile(0x43), 1, 0);
         g.evalGameBoard(0);
         Assert.True(g.isPlayable(0, 0));
-        Assert.True(g.TileLeader(new Tile(0x21), 1, 0));
-        Assert.False(g.TileLeader(new Tile(0x21), 0, 0));
-        Assert.False(g.TileLeader(new Tile(0x21), 2, 1));
+        Assert.True(g.isLegalMove(new Tile(0x21), 1, 0));
+        Assert.False(g.isLegalMove(new Tile(0x21), 0, 0));
+        Assert.False(g.isLegalMove(new Tile(0x21), 2, 1));
     }
 
     [Fact]
@@ -235,7 +235,7 @@ public class GameTests
         Program p = start("NONE", "NONE", "HUMAN");
         p.game.theGame.setTile(new Tile(0x21), 2, 0);
         p.game.show_current_sluice_path();
-        Assert.True(p.game.theGame.TileLeader(new Tile(0x73), 2, 0));
+        Assert.True(p.game.theGame.isLegalMove(new Tile(0x73), 2, 0));
         Assert.False(p.game.theGame.isPlayable(3, 0));
     }
 
