@@ -4,7 +4,7 @@ using UnityEngine;
  * This file will be responsible for ai and cleaning up for the project.
  * 
  * 
- * NOTE: the value of g and myn should not change, but get passed in every time
+ * NOTE: the value of g and my_player_num should not change, but get passed in every time
  */
 public class AI
 {
@@ -92,8 +92,7 @@ public class AI
                             if (depth == 0)
                             {
 
-                                int temp = new_g.evalGameBoard(my_player_num);
-                                Debug.Log(temp);
+                                Debug.Log(new_g.evalGameBoard(my_player_num));
 
                             }
                         }

@@ -257,7 +257,6 @@ public class GameController : MonoBehaviour
                 // Lerp clamps it, and the next tick sees the avatar at the end.
                 float distCovered = (Time.time - slide_startTime[i]) * slide_speed;
                 float fracJourney = distCovered / slide_journeyLength[i];
-                Vector3 nextpos = avatar_transform[i].position;
                 avatar_transform[i].position = Vector3.Lerp(slide_Start_Pos[i], slide_End_Pos[i], fracJourney);
             }
         }
@@ -402,7 +401,7 @@ public class GameController : MonoBehaviour
                 UnityEngine.Object.Destroy(theHandArea[j].transform.GetChild(i).gameObject);
             }
         }
-        for (int i = 0; (i) < theTileFrameArea.transform.childCount; i++)
+        for (int i = 0; i < theTileFrameArea.transform.childCount; i++)
         {
        
             UnityEngine.Object.Destroy(theTileFrameArea.transform.GetChild(i).gameObject);
@@ -566,7 +565,7 @@ public class GameController : MonoBehaviour
             obj.transform.Translate(visualTileSize * x, -visualTileSize * y, 0);
             obj.transform.Rotate(0, 0, rotation);
         }
-        return (obj.transform);
+        return obj.transform;
     }
 
     // Visual size adjustments
@@ -952,7 +951,7 @@ public class GameController : MonoBehaviour
         new_pos = -1;
         // The loop body does not depend on i, so it only matters whether the tile has any strings.
         // Otherwise new_pos stays -1.
-        for (int i = 0; i < (theGame.getTileAt(x, y).GetStringCount()); i++)
+        for (int i = 0; i < theGame.getTileAt(x, y).GetStringCount(); i++)
         {
             new_pos = theGame.getTileAt(x, y).GetOtherEnd((player_id + 1) % 2 + 2);// lowest neutral string
         }
@@ -1035,7 +1034,7 @@ public class GameController : MonoBehaviour
 
         for (int i = 0; i < tile_image.childCount; i++)
         {
-            string sSpriteOrigName = (tile_image.GetChild(i).GetComponent<Image>().sprite).name;
+            string sSpriteOrigName = tile_image.GetChild(i).GetComponent<Image>().sprite.name;
             if (sSpriteOrigName.Contains("_nowater"))
             {
                 sSpriteOrigName = sSpriteOrigName.Replace("_nowater", "green");
@@ -1057,7 +1056,7 @@ public class GameController : MonoBehaviour
 
         for (int i = 0; i < tile_image.childCount; i++)
         {
-            string sSpriteOrigName = (tile_image.GetChild(i).GetComponent<Image>().sprite).name;
+            string sSpriteOrigName = tile_image.GetChild(i).GetComponent<Image>().sprite.name;
             tile_image.GetChild(i).GetComponent<Image>().color = Color.white;
             if (sSpriteOrigName.Contains("_nowater"))
             {
@@ -1158,7 +1157,7 @@ public class GameController : MonoBehaviour
             string name = tile_image.GetChild(i).name;
             if ((is_bad && name.Contains("Bad")) || (!is_bad && name.Contains("Good")))
             {
-                UnityEngine.Object.Destroy((tile_image.GetChild(i).gameObject));
+                UnityEngine.Object.Destroy(tile_image.GetChild(i).gameObject);
             }
         }
     }
@@ -1174,7 +1173,7 @@ public class GameController : MonoBehaviour
             string name = tile_image.GetChild(i).name;
             if (name.Contains("Bad"))
             {
-                UnityEngine.Object.Destroy((tile_image.GetChild(i).gameObject));
+                UnityEngine.Object.Destroy(tile_image.GetChild(i).gameObject);
             }
         }
     }
